@@ -1,0 +1,43 @@
+using EntityStates;
+using EntityStates.DefectiveUnit;
+using RoR2;
+using System.Linq;
+using UnityEngine;
+
+namespace GorpMod.Characters.Enemies.Gorp.States
+{
+    /// <summary>
+    /// The leap reuses the mortar's timing and targeting but fires once and launches the boss
+    /// itself instead of a projectile.
+    /// </summary>
+    public class GorpBoundAttack : GorpMortarAttack
+    {
+        protected override int firings
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        protected override void FireProjectile()
+        {
+            Vector3 a = this.trackedTarget.position - base.transform.position;
+            a.y = 0f;
+            float magnitude = a.magnitude;
+            // The flight time is the horizontal distance divided by the configured speed, but
+            // never less than minimumTime. For example, 40 m at speed 20 gives 2 s.
+            float num = Mathf.Max(GorpMortarAttack.minimumTime, magnitude / (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Bound_HorizontalSpeedMultiplier);
+            Vector3 target;
+            if (!this.getTargetComponent.GetPredictionPosition(num * GorpMod.Enemies.Gorp.Content.CharacterConfig.Bound_predictionTime, out target))
+            {
+                target = this.trackedTarget.position;
+            }
+            Vector3 a2 = Trajectory.CalculateInitialVelocityFromTime(base.transform.position, target, num, UnityEngine.Physics.gravity.y, EntityStates.DefectiveUnit.DenialProjectile.minimumDistance, EntityStates.DefectiveUnit.DenialProjectile.maximumDistance);
+            // Forcing the body off the ground stops the motor from snapping it back to the ground
+            // before the velocity takes effect.
+            base.characterMotor.Motor.ForceUnground(0.1f);
+            base.characterMotor.velocity = a2;
+        }
+    }
+}

@@ -1,0 +1,208 @@
+using EntityStates;
+using System;
+using System.Linq;
+using EntityStates.DefectiveUnit;
+using EntityStates.Poltergeist;
+using RoR2;
+using RoR2.Projectile;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace GorpMod.Characters.Enemies.Gorp.States
+{
+    /// <summary>
+    /// Charges for duration, then fires and resets fixedAge, repeating "firings" times. The state
+    /// ends after one more wait, or as soon as the target is lost.
+    /// </summary>
+    public class GorpMortarAttack : BaseSkillState
+    {
+        protected float duration;
+        protected Transform trackedTarget;
+        private Transform muzzleTransform;
+        protected TargetingAndPredictionController getTargetComponent;
+
+        public static float baseDuration
+        {
+            get
+            {
+                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_baseDuration;
+            }
+        }
+
+        public static float minimumTime
+        {
+            get
+            {
+                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_minimumTime;
+            }
+        }
+
+        public static float projectileHorizontalSpeed
+        {
+            get
+            {
+                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_projectileHorizontalSpeed;
+            }
+        }
+
+        public static float animationTimeMulti
+        {
+            get
+            {
+                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_animationTimeMulti;
+            }
+        }
+
+        protected virtual int firings
+        {
+            get
+            {
+                return 3;
+            }
+        }
+
+        public override void OnEnter()
+        {
+            base.OnEnter();
+            this.getTargetComponent = base.GetComponent<TargetingAndPredictionController>();
+            // Attack speed shortens each wait between shots.
+            this.duration = baseDuration / this.attackSpeedStat;
+            if (this.getTargetComponent && base.isAuthority)
+            {
+                // Prediction tracking only starts on the authority. Elsewhere, trackedTarget stays
+                // null.
+                this.trackedTarget = this.getTargetComponent.StartPredictTarget(new Action(this.OnTargetLost));
+            }
+            this.muzzleTransform = base.FindModelChild("MortarMuzzle");
+            this.PlayTheOneAnimationWeGot();
+        }
+
+        private void PlayTheOneAnimationWeGot()
+        {
+            base.PlayAnimation("Body", "SpikeAttack", "SpikeAttack.playbackRate", this.duration * animationTimeMulti, 0f);
+        }
+
+        private void OnTargetLost()
+        {
+            this.trackedTarget = null;
+            if (base.isAuthority)
+            {
+                this.outer.SetNextStateToMain();
+            }
+        }
+
+        public override void FixedUpdate()
+        {
+            base.FixedUpdate();
+
+            // Losing the target ends the state even if shots remain.
+            if (!this.trackedTarget && base.isAuthority)
+            {
+                this.outer.SetNextStateToMain();
+            }
+            else if (base.fixedAge >= this.duration)
+            {
+                if (fired < this.firings)
+                {
+                    fired++;
+                    base.fixedAge = 0f;
+                    FireProjectile();
+                }
+                else
+                {
+                    if (base.isAuthority)
+                    {
+                        this.outer.SetNextStateToMain();
+                    }
+                }
+
+            }
+        }
+
+        protected virtual void FireProjectile()
+        {
+            if (!this.trackedTarget)
+            {
+                return;
+            }
+
+            this.PlayTheOneAnimationWeGot();
+
+            // Only the server spawns the offspring. The projectile is built once the offspring's
+            // body starts, so that a body exists to carry as a passenger.
+            if (NetworkServer.active)
+            {
+                MasterSummon summon = new ()
+                {
+                    masterPrefab = GorpMod.Enemies.Gorp.Content.CharacterAssets.GipMaster,
+                    position = muzzleTransform.position,
+                    rotation = base.transform.rotation,
+                    summonerBodyObject = null,
+                    teamIndexOverride = base.teamComponent.teamIndex,
+                    ignoreTeamMemberLimit = true,
+                    propogateMinionOwnership = false,
+                    loadout = null,
+                    inventoryToCopy = null,
+                    inventoryItemCopyFilter = Inventory.defaultItemCopyFilterDelegate,
+                    inventorySetupCallback = null,
+                    preSpawnSetupCallback = null,
+                    useAmbientLevel = true
+                };
+                CharacterMaster c = summon.Perform();
+                c.onBodyStart += this.CharacterMaster_onBodyStart;
+            }
+        }
+
+        /// <summary>
+        /// Launches the spawned offspring at the predicted target as a thrown passenger. The boss
+        /// then takes damage equal to the offspring's health, so each launch costs the boss health.
+        /// </summary>
+        private void CharacterMaster_onBodyStart(CharacterBody spawnedBody)
+        {
+            Vector3 a = this.trackedTarget.position - muzzleTransform.position;
+            a.y = 0f;
+            float magnitude = a.magnitude;
+            // The flight time is the horizontal distance divided by projectileHorizontalSpeed, but
+            // never less than minimumTime.
+            float num = Mathf.Max(minimumTime, magnitude / projectileHorizontalSpeed);
+            Vector3 target;
+            if (!this.getTargetComponent.GetPredictionPosition(num, out target))
+            {
+                target = this.trackedTarget.position;
+            }
+            // This doubled-plus gravity must match the gravity the thrown projectile actually
+            // uses, or the arc will miss the target.
+            Vector3 a2 = Trajectory.CalculateInitialVelocityFromTime(base.transform.position, target, num, UnityEngine.Physics.gravity.y * 2.2f, EntityStates.DefectiveUnit.DenialProjectile.minimumDistance, EntityStates.DefectiveUnit.DenialProjectile.maximumDistance);
+            FireProjectileInfo fireProjectileInfo = new()
+            {
+                projectilePrefab = EntityStates.Poltergeist.DeathState.throwPrefab,
+                owner = base.gameObject,
+                position = muzzleTransform.position,
+                rotation = Util.QuaternionSafeLookRotation(a2.normalized),
+                damage = EntityStates.DefectiveUnit.DenialProjectile.damageCoefficient * this.damageStat,
+                crit = base.RollCrit(),
+                speedOverride = a2.magnitude,
+                useSpeedOverride = true
+            };
+            ThrownObjectProjectileController component = ProjectileManager.instance.FireProjectileImmediateServer(fireProjectileInfo).GetComponent<ThrownObjectProjectileController>();
+            if (component != null)
+            {
+                component.SetPassengerServer(spawnedBody.gameObject);
+            }
+            if (component == null)
+            {
+                return;
+            }
+            // Collision is briefly disabled so the projectile does not hit the boss or the
+            // passenger as it leaves the muzzle.
+            component.DisableCollision(0.1f);
+            DamageInfo damageInfo = new()
+            {
+                damage = spawnedBody.healthComponent.health,      
+            };
+            base.healthComponent.TakeDamage(damageInfo);
+        }
+
+        private int fired = 0;
+    }
+}
