@@ -2,7 +2,7 @@ using Assets.RoR2.Scripts.Platform;
 using GorpMod.Modules;
 using R2API;
 using RoR2;
-using RoR2BepInExPack;
+using GameAssetPathsBetter = RoR2BepInExPack.GameAssetPathsBetter;
 using UnityEngine;
 
 namespace GorpMod.Enemies.Gorp.Content

@@ -51,7 +51,7 @@ namespace GorpMod.Enemies.Gorp.Content
         [Configure(SectionMisc, 5, max = 30, description = "How many gips are spawned when it dies")]
         public static ConfigEntry<int> DeathGips;
 
-        [Configure(SectionDebug, 0.3f, name = "Spike State Damage")]
+        [Configure(SectionDebug, 0.3f, name = "Spike State Repeat Interval")]
         public static ConfigEntry<float> SpikeStateRepeatInterval;
 
         [Configure(SectionDebug, 3)]
