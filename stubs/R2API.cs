@@ -78,7 +78,7 @@ namespace R2API
 
     public static class DirectorAPI
     {
-        public enum MonsterCategory { Custom, BasicMonsters, Minibosses, Champions }
+        public enum MonsterCategory { Champions }
         public enum Stage { Custom, VerdantFalls, VerdantFallsNight, AbyssalDepths, SunderedGrove, SkyMeadow }
 
         static readonly Dictionary<string, Stage> internalNames = new()

@@ -14,8 +14,8 @@ namespace RoR2
 {
     public enum TeamIndex { None = -1, Neutral, Player, Monster }
     public enum BodyIndex { None = -1 }
-    public enum HullClassification { Human, Golem, BeetleQueen }
-    public enum SkillSlot { None = -1, Primary, Secondary, Utility, Special }
+    public enum HullClassification { Golem, BeetleQueen }
+    public enum SkillSlot { None = -1, Primary, Secondary, Utility }
 
     public struct ProcChainMask
     {
@@ -295,7 +295,7 @@ namespace RoR2
 
     public class SkillLocator : MonoBehaviour
     {
-        public GenericSkill primary, secondary, utility, special;
+        public GenericSkill primary, secondary, utility;
     }
 
     public class ItemDef : ScriptableObject
