@@ -21,13 +21,17 @@ namespace RoR2
 
         internal static Object Find(string key)
         {
-            if (assets == null)
-                Build();
+            EnsureBuilt();
             return key != null && assets.TryGetValue(key, out Object asset) ? asset : null;
         }
 
-        static void Build()
+        /// <summary>
+        /// Builds the catalogue once, registering the game's bodies and configurations.
+        /// </summary>
+        internal static void EnsureBuilt()
         {
+            if (assets != null)
+                return;
             assets = new();
             GameObject gupBody = Body("GupBody", 1000, 8);
             AddGupParts(gupBody);

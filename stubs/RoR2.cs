@@ -243,7 +243,7 @@ namespace RoR2
     {
         public static EntityState InstantiateState(Type stateType)
         {
-            GameAssets.Find(null);
+            GameAssets.EnsureBuilt();
             EntityState state = (EntityState)Activator.CreateInstance(stateType);
             foreach (EntityStateConfiguration configuration in ContentManager.entityStateConfigurations.Where(c => c.targetType.assemblyQualifiedName == stateType.AssemblyQualifiedName))
                 foreach (EntityStateConfiguration.SerializedField field in configuration.serializedFieldsCollection.serializedFields)
@@ -543,7 +543,7 @@ namespace RoR2
 
         public static BodyIndex FindBodyIndex(string bodyName)
         {
-            GameAssets.Find(null);
+            GameAssets.EnsureBuilt();
             GameObject found = bodies.FirstOrDefault(b => b.name == bodyName);
             return found ? found.GetComponent<CharacterBody>().bodyIndex : BodyIndex.None;
         }

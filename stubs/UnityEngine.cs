@@ -50,7 +50,7 @@ namespace UnityEngine
             }
             if (original is GameObject gameObject)
                 return GameObject.CopyTree(gameObject, live);
-            Object clone = (Object)original.MemberwiseClone();
+            Object clone = original.Clone();
             foreach (FieldInfo field in Fields(clone.GetType()))
                 if (field.GetValue(clone) is Array array)
                     field.SetValue(clone, array.Clone());
