@@ -430,6 +430,7 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => LerpUnclamped(a, b, Clamp01(t));
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float Max(float a, float b) => Math.Max(a, b);
+        public static int Max(int a, int b) => Math.Max(a, b);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);

@@ -55,6 +55,12 @@ namespace GorpMod.Tests
             Simulation.Run(0.4f);
             Assert.True(spared && spared.healthComponent.alive);
             Assert.Equal(4500f, gorp.healthComponent.health);
+
+            // Once hurt, it eats the spared one: healing below its max health neither gives nor takes stacks.
+            gorp.healthComponent.TakeDamage(new DamageInfo { damage = 2000 });
+            Simulation.Run(0.4f);
+            Assert.False(spared);
+            Assert.Equal((8, 4500f, 3500f), (gorp.inventory.GetItemCount(RoR2Content.Items.BoostHp), gorp.healthComponent.fullHealth, gorp.healthComponent.health));
         }
 
         [Fact]

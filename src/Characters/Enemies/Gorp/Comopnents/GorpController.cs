@@ -180,9 +180,10 @@ namespace GorpMod.Characters.Enemies.Gorp.Comopnents
                     {
                         // Health beyond current max is turned into BoostHp stacks, one per 10% of
                         // start health. Start 100, mine 90, other 60, max 100: 50 extra, 5 stacks.
+                        // Below max, none.
                         float coconutsToGive = myHealth + otherHealth - _body.healthComponent.fullCombinedHealth;
                         _body.healthComponent.Heal(otherHealth, new ProcChainMask(), nonRegen: true);
-                        _body.inventory.GiveItemPermanent(RoR2Content.Items.BoostHp, Mathf.RoundToInt(coconutsToGive / (startHealth * 0.1f)));
+                        _body.inventory.GiveItemPermanent(RoR2Content.Items.BoostHp, Mathf.Max(0, Mathf.RoundToInt(coconutsToGive / (startHealth * 0.1f))));
                         // Swaps in the gip death state so the eaten body dies without its usual
                         // split.
                         allGups[i].GetComponent<CharacterDeathBehavior>().deathState = new EntityStates.SerializableEntityStateType(typeof(EntityStates.Gup.GipDeath));
