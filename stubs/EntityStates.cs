@@ -20,7 +20,7 @@ namespace EntityStates
 
         protected GameObject gameObject => outer.gameObject;
         protected Transform transform => outer.transform;
-        protected bool isAuthority => true;
+        protected bool isAuthority => GetComponent<UnityEngine.Networking.NetworkIdentity>()?.hasAuthority ?? true;
         protected CharacterBody characterBody => GetComponent<CharacterBody>();
         protected HealthComponent healthComponent => GetComponent<HealthComponent>();
         protected TeamComponent teamComponent => GetComponent<TeamComponent>();

@@ -488,6 +488,14 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>
+    /// A body without one is the host's own; a test adds one to play another peer's copy.
+    /// </summary>
+    public class NetworkIdentity : MonoBehaviour
+    {
+        public bool hasAuthority = true;
+    }
+
+    /// <summary>
     /// The example is the host, so the server is always active.
     /// </summary>
     public static class NetworkServer

@@ -6,6 +6,7 @@ using RoR2.Projectile;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 
 namespace GorpMod.Tests
@@ -86,6 +87,13 @@ namespace GorpMod.Tests
             Assert.True((landing - enemy.transform.position).magnitude < 0.01f);
             Simulation.Run(1);
             Assert.IsType<Idle>(BodyMachine(gorp).state);
+
+            // Another peer's copy never tracks the target and leaves the leap to the authority.
+            gorp.gameObject.AddComponent<NetworkIdentity>().hasAuthority = false;
+            motor.velocity = Vector3.zero;
+            BodyMachine(gorp).SetNextState(new GorpBoundAttack());
+            Simulation.Run(0.6f);
+            Assert.Equal(Vector3.zero, motor.velocity);
         }
 
         class RecordingState : ExampleTimedSkillState

@@ -22,6 +22,11 @@ namespace GorpMod.Characters.Enemies.Gorp.States
 
         protected override void FireProjectile()
         {
+            if (!this.trackedTarget)
+            {
+                return;
+            }
+
             Vector3 a = this.trackedTarget.position - base.transform.position;
             a.y = 0f;
             float magnitude = a.magnitude;
