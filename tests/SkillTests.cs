@@ -47,8 +47,8 @@ namespace GorpMod.Tests
             }
 
             Assert.Equal(new[] { gipHealth, gipHealth, gipHealth }, damageTaken);
-            // Thrown from the boss towards the enemy in the 1 s minimum flight time, under 2.2 x gravity.
-            Vector3 velocity = new Vector3(30, 0, 0) - Physics.gravity * (0.5f * 2.2f);
+            // Thrown from the muzzle towards the enemy in the 1 s minimum flight time, under 2.2 x gravity.
+            Vector3 velocity = new Vector3(30, 0, 0) - muzzle.position - Physics.gravity * (0.5f * 2.2f);
             ThrownObjectProjectileController[] throws = Object.FindObjectsOfType<ThrownObjectProjectileController>();
             Assert.Equal(3, throws.Length);
             Assert.All(throws, thrown =>

@@ -156,9 +156,14 @@ namespace GorpMod.Characters.Enemies.Gorp.States
         /// <summary>
         /// Launches the spawned offspring at the predicted target as a thrown passenger. The boss
         /// then takes damage equal to the offspring's health, so each launch costs the boss health.
+        /// With the target lost by then, the offspring stays where it spawned.
         /// </summary>
         private void CharacterMaster_onBodyStart(CharacterBody spawnedBody)
         {
+            if (!this.trackedTarget)
+            {
+                return;
+            }
             Vector3 a = this.trackedTarget.position - muzzleTransform.position;
             a.y = 0f;
             float magnitude = a.magnitude;
@@ -172,7 +177,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
             }
             // This doubled-plus gravity must match the gravity the thrown projectile actually
             // uses, or the arc will miss the target.
-            Vector3 a2 = Trajectory.CalculateInitialVelocityFromTime(base.transform.position, target, num, UnityEngine.Physics.gravity.y * 2.2f, EntityStates.DefectiveUnit.DenialProjectile.minimumDistance, EntityStates.DefectiveUnit.DenialProjectile.maximumDistance);
+            Vector3 a2 = Trajectory.CalculateInitialVelocityFromTime(muzzleTransform.position, target, num, UnityEngine.Physics.gravity.y * 2.2f, EntityStates.DefectiveUnit.DenialProjectile.minimumDistance, EntityStates.DefectiveUnit.DenialProjectile.maximumDistance);
             FireProjectileInfo fireProjectileInfo = new()
             {
                 projectilePrefab = EntityStates.Poltergeist.DeathState.throwPrefab,
