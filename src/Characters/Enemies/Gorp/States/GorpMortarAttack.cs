@@ -164,6 +164,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
             {
                 return;
             }
+
             Vector3 a = this.trackedTarget.position - muzzleTransform.position;
             a.y = 0f;
             float magnitude = a.magnitude;
