@@ -18,8 +18,8 @@ namespace GorpMod.Characters.Enemies.Gorp.Comopnents
         float _monchTimer;
         float startHealth;
 
-        int Thresholds => (int)CharacterConfig.HealthThresholds;
-        float monchInterval => (float)CharacterConfig.MonchInterval;
+        int Thresholds => CharacterConfig.HealthThresholds;
+        float monchInterval => CharacterConfig.MonchInterval;
 
         /// <summary>
         /// Relative to health at spawn, so absorbing kin can push this above 1.
@@ -47,9 +47,9 @@ namespace GorpMod.Characters.Enemies.Gorp.Comopnents
             HealthComponent.onCharacterHealServer -= HealthComponent_onCharacterHealServer;
         }
 
-        private void HealthComponent_onCharacterHealServer(HealthComponent arg1, float arg2, ProcChainMask arg3)
+        private void HealthComponent_onCharacterHealServer(HealthComponent healthComponent, float amount, ProcChainMask procChainMask)
         {
-            if (arg1 != _body.healthComponent)
+            if (healthComponent != _body.healthComponent)
                 return;
 
             CheckCurrentHealthThresholdServer();
@@ -181,9 +181,9 @@ namespace GorpMod.Characters.Enemies.Gorp.Comopnents
                         // Health beyond current max is turned into BoostHp stacks, one per 10% of
                         // start health. Start 100, mine 90, other 60, max 100: 50 extra, 5 stacks.
                         // Below max, none.
-                        float coconutsToGive = myHealth + otherHealth - _body.healthComponent.fullCombinedHealth;
+                        float extraHealth = myHealth + otherHealth - _body.healthComponent.fullCombinedHealth;
                         _body.healthComponent.Heal(otherHealth, new ProcChainMask(), nonRegen: true);
-                        _body.inventory.GiveItemPermanent(RoR2Content.Items.BoostHp, Mathf.Max(0, Mathf.RoundToInt(coconutsToGive / (startHealth * 0.1f))));
+                        _body.inventory.GiveItemPermanent(RoR2Content.Items.BoostHp, Mathf.Max(0, Mathf.RoundToInt(extraHealth / (startHealth * 0.1f))));
                         // Swaps in the gip death state so the eaten body dies without its usual
                         // split.
                         allGups[i].GetComponent<CharacterDeathBehavior>().deathState = new EntityStates.SerializableEntityStateType(typeof(EntityStates.Gup.GipDeath));
