@@ -92,8 +92,8 @@ namespace GorpMod.Characters.Enemies.Gorp
             BodyPrefab = PrefabAPI.InstantiateClone(gupPrefab, "GorpBody", true);
             PrefabBody = BodyPrefab.GetComponent<CharacterBody>();
 
-            PrefabBody.baseNameToken = "MIDENOR_GORP_NAME";
-            PrefabBody.subtitleNameToken = "MIDENOR_GORP_SUBTITLE";
+            PrefabBody.baseNameToken = TOKEN_PREFIX + "NAME";
+            PrefabBody.subtitleNameToken = TOKEN_PREFIX + "SUBTITLE";
 
             PrefabBody.portraitIcon = assetBundle.LoadAsset<Texture>("texIconGorp");
 
@@ -107,7 +107,7 @@ namespace GorpMod.Characters.Enemies.Gorp
             // This must match the spawn card's hullSize so that spawn placement uses nodes that
             // fit the large body.
             PrefabBody.hullClassification = HullClassification.BeetleQueen;
-            Modules.Config.ConfigureBody(PrefabBody, "Body", "");
+            Modules.Config.ConfigureBody(PrefabBody, CharacterConfig.SectionBody, "");
 
             BodyPrefab.AddComponent<GorpController>();
             BodyPrefab.AddComponent<TargetingAndPredictionController>();
@@ -121,7 +121,7 @@ namespace GorpMod.Characters.Enemies.Gorp
 
             // Assigned when the load completes, so for a short time the body keeps the camera
             // parameters it was cloned with.
-            Asset.LoadAssetAsync<CharacterCameraParams>(RoR2BepInExPack.GameAssetPathsBetter.RoR2_Base_Common.ccpStandardHuge_asset, loaded => {
+            Asset.LoadAssetAsync<CharacterCameraParams>(RoR2_Base_Common.ccpStandardHuge_asset, loaded => {
                 BodyPrefab.GetComponent<CameraTargetParams>().cameraParams = loaded;
             });
 
@@ -142,14 +142,14 @@ namespace GorpMod.Characters.Enemies.Gorp
 
             // Adds a new transform and appends it to the ChildLocator so that GorpMortarAttack can
             // find "MortarMuzzle" with FindModelChild. The name must match in both places.
-            GameObject coolMuzzle = new("MortarMuzzle");
-            coolMuzzle.transform.parent = BodyPrefab.transform.Find("ModelBase/mdlGup/mdlGupArmature");
-            coolMuzzle.transform.localPosition = new Vector3(0, 0, 1.3f);
+            GameObject mortarMuzzle = new("MortarMuzzle");
+            mortarMuzzle.transform.parent = BodyPrefab.transform.Find("ModelBase/mdlGup/mdlGupArmature");
+            mortarMuzzle.transform.localPosition = new Vector3(0, 0, 1.3f);
             ChildLocator childLocator = BodyPrefab.GetComponentInChildren<ChildLocator>(true);
             childLocator.transformPairs = childLocator.transformPairs.Append(new ChildLocator.NameTransformPair
             {
                 name = "MortarMuzzle",
-                transform = coolMuzzle.transform
+                transform = mortarMuzzle.transform
             }).ToArray();
 
             Content.AddCharacterBodyPrefab(BodyPrefab);
@@ -161,7 +161,7 @@ namespace GorpMod.Characters.Enemies.Gorp
 
         void DoHooks()
         {
-            RecalculateStatsAPI.GetStatCoefficients += RecalculateStatsAPI_GetStatCoefficients1;
+            RecalculateStatsAPI.GetStatCoefficients += RecalculateStatsAPI_GetStatCoefficients;
         }
 
         /// <summary>
@@ -170,17 +170,17 @@ namespace GorpMod.Characters.Enemies.Gorp
         /// with 4 thresholds, 1 stack and a 10 max bonus, the result is 10 * (1 - 0.25) = 7.5. With
         /// no stacks, nothing is added.
         /// </summary>
-        private void RecalculateStatsAPI_GetStatCoefficients1(CharacterBody sender, RecalculateStatsAPI.StatHookEventArgs args)
+        private void RecalculateStatsAPI_GetStatCoefficients(CharacterBody sender, RecalculateStatsAPI.StatHookEventArgs args)
         {
 
-            int th = sender.GetBuffCount(CharacterBuffs.GorpThresholdBuff);
+            int buffCount = sender.GetBuffCount(CharacterBuffs.GorpThresholdBuff);
 
             // The float cast avoids integer division, which would make this always 0 or 1.
-            float a = th / (float)CharacterConfig.HealthThresholds;
+            float thresholdFraction = buffCount / (float)CharacterConfig.HealthThresholds;
 
-            if (th > 0)
+            if (buffCount > 0)
             {
-                args.baseMoveSpeedAdd += Mathf.Lerp(CharacterConfig.AdditionalMoveSpeed_MinHealth, 0, a);
+                args.baseMoveSpeedAdd += Mathf.Lerp(CharacterConfig.AdditionalMoveSpeed_MinHealth, 0, thresholdFraction);
             }
         }
 
@@ -199,7 +199,7 @@ namespace GorpMod.Characters.Enemies.Gorp
 
             Content.AddEntityState(typeof(GorpSplitDeath));
 
-            Asset.LoadAssetAsync<EntityStateConfiguration>(RoR2BepInExPack.GameAssetPathsBetter.RoR2_DLC1_Gup.EntityStates_Gup_GupSpikesState_asset, GupSpikeStateESC => {
+            Asset.LoadAssetAsync<EntityStateConfiguration>(RoR2_DLC1_Gup.EntityStates_Gup_GupSpikesState_asset, GupSpikeStateESC => {
                 EntityStateConfiguration loadedESC = assetBundle.LoadAsset<EntityStateConfiguration>("escGorpSpike");
                 // The copied fields are reused from the loaded asset and then rewritten below. Its
                 // damage is replaced by the configured value.
@@ -260,7 +260,7 @@ namespace GorpMod.Characters.Enemies.Gorp
             primary.suppressSkillActivation = false;
             primary.hideStockCount = false;
             primary.hideCooldown = false;
-            Config.ConfigureSkillDef(primary, "Skills", "Spike Attack", showHUDCooldown: true, showHUDStock: true, hideSkill: false);
+            Config.ConfigureSkillDef(primary, CharacterConfig.SectionSkills, "Spike Attack", showHUDCooldown: true, showHUDStock: true, hideSkill: false);
             Content.AddSkillDef(primary);
 
             Skills.AddPrimarySkills(BodyPrefab, primary);
@@ -300,7 +300,7 @@ namespace GorpMod.Characters.Enemies.Gorp
             secondary.suppressSkillActivation = false;
             secondary.hideStockCount = false;
             secondary.hideCooldown = false;
-            Config.ConfigureSkillDef(secondary, "Skills", "Mortar Skill", showHUDCooldown: true, showHUDStock: true, hideSkill: false);
+            Config.ConfigureSkillDef(secondary, CharacterConfig.SectionSkills, "Mortar Skill", showHUDCooldown: true, showHUDStock: true, hideSkill: false);
             Content.AddSkillDef(secondary);
 
             Skills.AddSecondarySkills(BodyPrefab, secondary);
@@ -341,7 +341,7 @@ namespace GorpMod.Characters.Enemies.Gorp
             utility.hideStockCount = false;
             utility.hideCooldown = false;
             // This one is filed under the "Debug" config section, unlike the other two skills.
-            Config.ConfigureSkillDef(utility, "Debug", "Bound Skill", showHUDCooldown: true, showHUDStock: true, hideSkill: false);
+            Config.ConfigureSkillDef(utility, CharacterConfig.SectionDebug, "Bound Skill", showHUDCooldown: true, showHUDStock: true, hideSkill: false);
             Content.AddSkillDef(utility);
 
             Skills.AddUtilitySkills(BodyPrefab, utility);
@@ -387,56 +387,56 @@ namespace GorpMod.Characters.Enemies.Gorp
             MasterPrefab.GetComponent<CharacterMaster>().bodyPrefab = BodyPrefab;
 
             // GetComponent returns the first driver, which is limited to 0–30 m.
-            var aiSkillDrivers = MasterPrefab.GetComponent<AISkillDriver>();
-            aiSkillDrivers.minDistance = 0f;
-            aiSkillDrivers.maxDistance = 30f;
+            var firstDriver = MasterPrefab.GetComponent<AISkillDriver>();
+            firstDriver.minDistance = 0f;
+            firstDriver.maxDistance = 30f;
 
             // Removes the second inherited driver. Destroy is deferred to the end of the frame, so
             // it does not shift the indices while this method runs.
             UnityEngine.Object.Destroy(MasterPrefab.GetComponents<AISkillDriver>()[1]);
 
-            AISkillDriver ghi = MasterPrefab.AddComponent<AISkillDriver>();
-            ghi.customName = "Use Secondary Shoot";
-            ghi.skillSlot = SkillSlot.Secondary;
-            ghi.requireSkillReady = true;
+            AISkillDriver shootDriver = MasterPrefab.AddComponent<AISkillDriver>();
+            shootDriver.customName = "Use Secondary Shoot";
+            shootDriver.skillSlot = SkillSlot.Secondary;
+            shootDriver.requireSkillReady = true;
 
-            ghi.minDistance = 0f;
-            ghi.maxDistance = 160f;
+            shootDriver.minDistance = 0f;
+            shootDriver.maxDistance = 160f;
             // The mortar is chosen only while health is between 30% and 90%.
-            ghi.minUserHealthFraction = 0.3f;
-            ghi.maxUserHealthFraction = 0.9f;
-            ghi.selectionRequiresTargetLoS = false;
-            ghi.selectionRequiresOnGround = false;
-            ghi.selectionRequiresAimTarget = true;
+            shootDriver.minUserHealthFraction = 0.3f;
+            shootDriver.maxUserHealthFraction = 0.9f;
+            shootDriver.selectionRequiresTargetLoS = false;
+            shootDriver.selectionRequiresOnGround = false;
+            shootDriver.selectionRequiresAimTarget = true;
             // A value of -1 means there is no limit on how often it is selected.
-            ghi.maxTimesSelected = -1;
-            ghi.moveTargetType = AISkillDriver.TargetType.CurrentEnemy;
-            ghi.activationRequiresTargetLoS = false;
-            ghi.activationRequiresAimTargetLoS = false;
-            ghi.activationRequiresAimConfirmation = true;
-            ghi.movementType = AISkillDriver.MovementType.Stop;
-            ghi.moveInputScale = 1f;
-            ghi.aimType = AISkillDriver.AimType.AtMoveTarget;
-            ghi.buttonPressType = AISkillDriver.ButtonPressType.Hold;
+            shootDriver.maxTimesSelected = -1;
+            shootDriver.moveTargetType = AISkillDriver.TargetType.CurrentEnemy;
+            shootDriver.activationRequiresTargetLoS = false;
+            shootDriver.activationRequiresAimTargetLoS = false;
+            shootDriver.activationRequiresAimConfirmation = true;
+            shootDriver.movementType = AISkillDriver.MovementType.Stop;
+            shootDriver.moveInputScale = 1f;
+            shootDriver.aimType = AISkillDriver.AimType.AtMoveTarget;
+            shootDriver.buttonPressType = AISkillDriver.ButtonPressType.Hold;
           
-            AISkillDriver lmn = MasterPrefab.AddComponent<AISkillDriver>();
-            lmn.customName = "Chase";
-            lmn.skillSlot = SkillSlot.None;
-            lmn.requireSkillReady = true;
-            lmn.minDistance = 0;
-            lmn.maxDistance = float.PositiveInfinity;
-            lmn.selectionRequiresTargetLoS = false;
-            lmn.selectionRequiresOnGround = false;
-            lmn.selectionRequiresAimTarget = false;
-            lmn.maxTimesSelected = -1;
-            lmn.moveTargetType = AISkillDriver.TargetType.CurrentEnemy;
-            lmn.activationRequiresTargetLoS = false;
-            lmn.activationRequiresAimTargetLoS = false;
-            lmn.activationRequiresAimConfirmation = false;
-            lmn.movementType = AISkillDriver.MovementType.ChaseMoveTarget;
-            lmn.moveInputScale = 1f;
-            lmn.aimType = AISkillDriver.AimType.AtMoveTarget;
-            lmn.buttonPressType = AISkillDriver.ButtonPressType.Hold;
+            AISkillDriver chaseDriver = MasterPrefab.AddComponent<AISkillDriver>();
+            chaseDriver.customName = "Chase";
+            chaseDriver.skillSlot = SkillSlot.None;
+            chaseDriver.requireSkillReady = true;
+            chaseDriver.minDistance = 0;
+            chaseDriver.maxDistance = float.PositiveInfinity;
+            chaseDriver.selectionRequiresTargetLoS = false;
+            chaseDriver.selectionRequiresOnGround = false;
+            chaseDriver.selectionRequiresAimTarget = false;
+            chaseDriver.maxTimesSelected = -1;
+            chaseDriver.moveTargetType = AISkillDriver.TargetType.CurrentEnemy;
+            chaseDriver.activationRequiresTargetLoS = false;
+            chaseDriver.activationRequiresAimTargetLoS = false;
+            chaseDriver.activationRequiresAimConfirmation = false;
+            chaseDriver.movementType = AISkillDriver.MovementType.ChaseMoveTarget;
+            chaseDriver.moveInputScale = 1f;
+            chaseDriver.aimType = AISkillDriver.AimType.AtMoveTarget;
+            chaseDriver.buttonPressType = AISkillDriver.ButtonPressType.Hold;
             Content.AddMasterPrefab(MasterPrefab);
         }
 
@@ -447,7 +447,7 @@ namespace GorpMod.Characters.Enemies.Gorp
             SpawnCard.prefab = MasterPrefab;
             SpawnCard.sendOverNetwork = true;
             SpawnCard.hullSize = HullClassification.BeetleQueen;
-            SpawnCard.directorCreditCost = (int)CharacterConfig.spawnCost;
+            SpawnCard.directorCreditCost = CharacterConfig.spawnCost;
             // Keeps the boss off nodes that are flagged as forbidding character spawns.
             SpawnCard.forbiddenFlags |= NodeFlags.NoCharacterSpawn;
 
@@ -456,14 +456,14 @@ namespace GorpMod.Characters.Enemies.Gorp
                 spawnCard = SpawnCard,
                 selectionWeight = 1,
                 preventOverhead = false,
-                minimumStageCompletions = (int)CharacterConfig.minimumStageCount,
+                minimumStageCompletions = CharacterConfig.minimumStageCount,
                 spawnDistance = DirectorCore.MonsterSpawnDistance.Standard
             };
 
-            R2API.DirectorAPI.DirectorCardHolder card0 = new()
+            DirectorAPI.DirectorCardHolder bossCard = new()
             {
                 Card = boss,
-                MonsterCategory = R2API.DirectorAPI.MonsterCategory.Champions
+                MonsterCategory = DirectorAPI.MonsterCategory.Champions
             };
 
             // Used for stages whose configured minimum stage count is non-zero. It requires 5
@@ -477,10 +477,10 @@ namespace GorpMod.Characters.Enemies.Gorp
                 spawnDistance = DirectorCore.MonsterSpawnDistance.Standard
             };
 
-            R2API.DirectorAPI.DirectorCardHolder card1 = new()
+            DirectorAPI.DirectorCardHolder toughChampionCard = new()
             {
                 Card = toughChampion,
-                MonsterCategory = R2API.DirectorAPI.MonsterCategory.Champions
+                MonsterCategory = DirectorAPI.MonsterCategory.Champions
             };
 
             DirectorCardCategorySelection dccsMixEnemy = UnityEngine.AddressableAssets.Addressables.LoadAssetAsync<DirectorCardCategorySelection>("RoR2/Base/MixEnemy/dccsMixEnemy.asset").WaitForCompletion();
@@ -488,15 +488,15 @@ namespace GorpMod.Characters.Enemies.Gorp
             // configured minimum stage count.
             dccsMixEnemy.AddCard(0, boss);
 
-            foreach (var si in CharacterConfig.StageList)
+            foreach (var stageInfo in CharacterConfig.StageList)
             {
                 // Stages with a minimum of 0 get the card that uses the configured minimum. All
                 // other stages get the fixed 5-stage card.
-                var c = si.GetMinStages() == 0 ? card0 : card1;
+                var card = stageInfo.GetMinStages() == 0 ? bossCard : toughChampionCard;
 
-                Log.Warning("adding to stage " + R2API.DirectorAPI.ParseInternalStageName(si.GetStageName()).ToString());
+                Log.Warning("adding to stage " + DirectorAPI.ParseInternalStageName(stageInfo.GetStageName()));
 
-                R2API.DirectorAPI.Helpers.AddNewMonsterToStage(c, false, R2API.DirectorAPI.ParseInternalStageName(si.GetStageName()), si.GetStageName());
+                DirectorAPI.Helpers.AddNewMonsterToStage(card, false, DirectorAPI.ParseInternalStageName(stageInfo.GetStageName()), stageInfo.GetStageName());
             }
         }
 
