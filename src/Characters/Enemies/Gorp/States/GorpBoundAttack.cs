@@ -1,5 +1,6 @@
 using EntityStates;
 using EntityStates.DefectiveUnit;
+using GorpMod.Enemies.Gorp.Content;
 using RoR2;
 using System.Linq;
 using UnityEngine;
@@ -27,22 +28,22 @@ namespace GorpMod.Characters.Enemies.Gorp.States
                 return;
             }
 
-            Vector3 a = this.trackedTarget.position - base.transform.position;
-            a.y = 0f;
-            float magnitude = a.magnitude;
+            Vector3 toTarget = this.trackedTarget.position - base.transform.position;
+            toTarget.y = 0f;
+            float horizontalDistance = toTarget.magnitude;
             // The flight time is the horizontal distance divided by the configured speed, but
             // never less than minimumTime. For example, 40 m at speed 20 gives 2 s.
-            float num = Mathf.Max(GorpMortarAttack.minimumTime, magnitude / (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Bound_HorizontalSpeedMultiplier);
+            float flightTime = Mathf.Max(GorpMortarAttack.minimumTime, horizontalDistance / CharacterConfig.Bound_HorizontalSpeedMultiplier);
             Vector3 target;
-            if (!this.getTargetComponent.GetPredictionPosition(num * GorpMod.Enemies.Gorp.Content.CharacterConfig.Bound_predictionTime, out target))
+            if (!this.getTargetComponent.GetPredictionPosition(flightTime * CharacterConfig.Bound_predictionTime, out target))
             {
                 target = this.trackedTarget.position;
             }
-            Vector3 a2 = Trajectory.CalculateInitialVelocityFromTime(base.transform.position, target, num, UnityEngine.Physics.gravity.y, EntityStates.DefectiveUnit.DenialProjectile.minimumDistance, EntityStates.DefectiveUnit.DenialProjectile.maximumDistance);
+            Vector3 launchVelocity = Trajectory.CalculateInitialVelocityFromTime(base.transform.position, target, flightTime, Physics.gravity.y, DenialProjectile.minimumDistance, DenialProjectile.maximumDistance);
             // Forcing the body off the ground stops the motor from snapping it back to the ground
             // before the velocity takes effect.
             base.characterMotor.Motor.ForceUnground(0.1f);
-            base.characterMotor.velocity = a2;
+            base.characterMotor.velocity = launchVelocity;
         }
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using EntityStates.DefectiveUnit;
 using EntityStates.Poltergeist;
+using GorpMod.Enemies.Gorp.Content;
 using RoR2;
 using RoR2.Projectile;
 using UnityEngine;
@@ -25,7 +26,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
         {
             get
             {
-                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_baseDuration;
+                return CharacterConfig.Mortar_baseDuration;
             }
         }
 
@@ -33,7 +34,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
         {
             get
             {
-                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_minimumTime;
+                return CharacterConfig.Mortar_minimumTime;
             }
         }
 
@@ -41,7 +42,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
         {
             get
             {
-                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_projectileHorizontalSpeed;
+                return CharacterConfig.Mortar_projectileHorizontalSpeed;
             }
         }
 
@@ -49,7 +50,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
         {
             get
             {
-                return (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.Mortar_animationTimeMulti;
+                return CharacterConfig.Mortar_animationTimeMulti;
             }
         }
 
@@ -134,7 +135,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
             {
                 MasterSummon summon = new ()
                 {
-                    masterPrefab = GorpMod.Enemies.Gorp.Content.CharacterAssets.GipMaster,
+                    masterPrefab = CharacterAssets.GipMaster,
                     position = muzzleTransform.position,
                     rotation = base.transform.rotation,
                     summonerBodyObject = null,
@@ -148,8 +149,8 @@ namespace GorpMod.Characters.Enemies.Gorp.States
                     preSpawnSetupCallback = null,
                     useAmbientLevel = true
                 };
-                CharacterMaster c = summon.Perform();
-                c.onBodyStart += this.CharacterMaster_onBodyStart;
+                CharacterMaster gipMaster = summon.Perform();
+                gipMaster.onBodyStart += this.CharacterMaster_onBodyStart;
             }
         }
 
@@ -165,29 +166,29 @@ namespace GorpMod.Characters.Enemies.Gorp.States
                 return;
             }
 
-            Vector3 a = this.trackedTarget.position - muzzleTransform.position;
-            a.y = 0f;
-            float magnitude = a.magnitude;
+            Vector3 toTarget = this.trackedTarget.position - muzzleTransform.position;
+            toTarget.y = 0f;
+            float horizontalDistance = toTarget.magnitude;
             // The flight time is the horizontal distance divided by projectileHorizontalSpeed, but
             // never less than minimumTime.
-            float num = Mathf.Max(minimumTime, magnitude / projectileHorizontalSpeed);
+            float flightTime = Mathf.Max(minimumTime, horizontalDistance / projectileHorizontalSpeed);
             Vector3 target;
-            if (!this.getTargetComponent.GetPredictionPosition(num, out target))
+            if (!this.getTargetComponent.GetPredictionPosition(flightTime, out target))
             {
                 target = this.trackedTarget.position;
             }
             // This doubled-plus gravity must match the gravity the thrown projectile actually
             // uses, or the arc will miss the target.
-            Vector3 a2 = Trajectory.CalculateInitialVelocityFromTime(muzzleTransform.position, target, num, UnityEngine.Physics.gravity.y * 2.2f, EntityStates.DefectiveUnit.DenialProjectile.minimumDistance, EntityStates.DefectiveUnit.DenialProjectile.maximumDistance);
+            Vector3 launchVelocity = Trajectory.CalculateInitialVelocityFromTime(muzzleTransform.position, target, flightTime, Physics.gravity.y * 2.2f, DenialProjectile.minimumDistance, DenialProjectile.maximumDistance);
             FireProjectileInfo fireProjectileInfo = new()
             {
                 projectilePrefab = EntityStates.Poltergeist.DeathState.throwPrefab,
                 owner = base.gameObject,
                 position = muzzleTransform.position,
-                rotation = Util.QuaternionSafeLookRotation(a2.normalized),
-                damage = EntityStates.DefectiveUnit.DenialProjectile.damageCoefficient * this.damageStat,
+                rotation = Util.QuaternionSafeLookRotation(launchVelocity.normalized),
+                damage = DenialProjectile.damageCoefficient * this.damageStat,
                 crit = base.RollCrit(),
-                speedOverride = a2.magnitude,
+                speedOverride = launchVelocity.magnitude,
                 useSpeedOverride = true
             };
             ThrownObjectProjectileController component = ProjectileManager.instance.FireProjectileImmediateServer(fireProjectileInfo).GetComponent<ThrownObjectProjectileController>();

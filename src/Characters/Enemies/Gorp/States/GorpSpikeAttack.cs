@@ -1,5 +1,6 @@
 using EntityStates;
 using EntityStates.Gup;
+using GorpMod.Enemies.Gorp.Content;
 using RoR2;
 using UnityEngine.Networking;
 
@@ -11,7 +12,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
         /// Extra spike animations that play after the first, each one after
         /// SpikeStateRepeatInterval seconds.
         /// </summary>
-        int repeats = (int)GorpMod.Enemies.Gorp.Content.CharacterConfig.SpikeStateRepeats;
+        int repeats = CharacterConfig.SpikeStateRepeats;
 
         public override void OnEnter()
         {
@@ -22,7 +23,7 @@ namespace GorpMod.Characters.Enemies.Gorp.States
         {
             base.FixedUpdate();
 
-            if (repeats > 0 && base.fixedAge > (float)GorpMod.Enemies.Gorp.Content.CharacterConfig.SpikeStateRepeatInterval)
+            if (repeats > 0 && base.fixedAge > CharacterConfig.SpikeStateRepeatInterval)
             {
                 // Resetting fixedAge restarts the interval timer. It also delays anything in the
                 // base state that is timed by fixedAge.

@@ -1,4 +1,5 @@
 using EntityStates.Gup;
+using GorpMod.Enemies.Gorp.Content;
 using RoR2;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -12,8 +13,8 @@ namespace GorpMod.Characters.Enemies.Gorp.States
     {
         public override void OnEnter()
         {
-            characterSpawnCard = GorpMod.Enemies.Gorp.Content.CharacterAssets.GipSpawnCard;
-            spawnCount = (int)GorpMod.Enemies.Gorp.Content.CharacterConfig.DeathGips;
+            characterSpawnCard = CharacterAssets.GipSpawnCard;
+            spawnCount = CharacterConfig.DeathGips;
 
             deathDelay = 0.1f;
             moneyMultiplier = 0;
